@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace DataWrangler.PROSE.RpcClient.Logger
+{
+    class EventTelemetry
+    {
+        public string EventName { get; set; }
+        public Dictionary<string, double> Metrics { get; set; }
+        public Dictionary<string, string> Properties { get; set; }
+    }
+}
