@@ -33,7 +33,7 @@ namespace DataWrangler.PROSE.RpcClient.Logger
 
         public void Debug(string area, string message)
         {
-            Console.WriteLine("[DEBUG] area: {0}, message: {1}", area, message);
+            Console.Error.WriteLine("[DEBUG] area: {0}, message: {1}", area, message);
         }
         public void Error(string area, string message)
         {
@@ -46,7 +46,7 @@ namespace DataWrangler.PROSE.RpcClient.Logger
         }
         public void Info(string area, string message)
         {
-            Console.WriteLine("[INFO] area: {0}, message: {1}", area, message);
+            Console.Error.WriteLine("[INFO] area: {0}, message: {1}", area, message);
         }
         public void TrackEvent(
             string eventName,
@@ -82,7 +82,7 @@ namespace DataWrangler.PROSE.RpcClient.Logger
         }
         public void Warn(string area, string message)
         {
-            Console.WriteLine("[WARN] area: {0}, message: {1}", area, message);
+            Console.Error.WriteLine("[WARN] area: {0}, message: {1}", area, message);
         }
     }
 }
