@@ -62,21 +62,19 @@ namespace DataWrangler.PROSE.Common
                 proseExamples.Add(new Example(new InputRow(getMappedRow(engine, schema, example.Input)), getMappedOutput(example.Output)));
             }
 
-            var constraints = proseExamples;
-
             var additionalProseRowsMap = new Dictionary<IRow, int>();
             var additionalProseRows = new List<InputRow>();
-            foreach (var a in additionalRows.Select((value, i) => new { i, value }))
+            foreach (var row in additionalRows.Select((value, i) => new { i, value }))
             {
-                var inputRow = new InputRow(getMappedRow(engine, schema, a.value));
+                var inputRow = new InputRow(getMappedRow(engine, schema, row.value));
                 additionalProseRows.Add(inputRow);
                 if (!additionalProseRowsMap.ContainsKey(inputRow)) {
-                    additionalProseRowsMap.Add(inputRow, a.i);
+                    additionalProseRowsMap.Add(inputRow, row.i);
                 }
             }
 
             var session = new Session(logger);
-            session.Constraints.Add(constraints);
+            session.Constraints.Add(proseExamples);
             session.Inputs.Add(additionalProseRows);
             session.Constraints.AddOrReplace(new PandasLearnConstraint());
             
