@@ -10,7 +10,7 @@ namespace DataWrangler.PROSE.Common
 
         public LocalizedStrings(IDictionary<string, string> locStrings = null)
         {
-            ILocalizedStrings defStructs = new DefaultLocalizedStrings();
+            ILocalizedStrings defaultStrings = new DefaultLocalizedStrings();
             foreach (var prop in GetType().GetProperties())
             {
                 if (locStrings != null && locStrings.ContainsKey(prop.Name))
@@ -19,7 +19,7 @@ namespace DataWrangler.PROSE.Common
                 }
                 else
                 {
-                    prop.SetValue(this, defStructs.GetType().GetProperty(prop.Name).GetValue(defStructs));
+                    prop.SetValue(this, defaultStrings.GetType().GetProperty(prop.Name).GetValue(defaultStrings));
                 }
             }
         }
