@@ -58,7 +58,7 @@ namespace DataWrangler.PROSE.RpcClient.Logger
             Dictionary<string, string> propertiesDictionary = properties?.ToDictionary(kvp => kvp.Key, kvp => kvp.Value) ?? new Dictionary<string, string>();
 
             // Hacky implementation so that original timestamps are not changed during conversion to JSON
-            propertiesDictionary.Add("OriginalTimeStamp", (DateTime.UtcNow).ToString("s", CultureInfo.InvariantCulture));
+            propertiesDictionary.Add("OriginalTimeStamp", DateTime.UtcNow.ToString("s", CultureInfo.InvariantCulture));
 
             _eventTelemetryBatch.Add(
                 new EventTelemetry()
